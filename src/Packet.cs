@@ -107,7 +107,7 @@ public class Packet : MonoBehaviour
             }
             else
             {
-                if (GlobalSettings.onMate == GlobalSettings.OnMate.Off)
+                if (GlobalSettings.onMate == GlobalSettings.OnMate.NewRound)
                 {
                     this.Desk.PushToDeservedPlayer();
                 }
@@ -260,9 +260,9 @@ public class Packet : MonoBehaviour
         }
         else if (!Desk.IsAbleToPushToBin())
         {
-            // When the desk cannot go to the bin, Off ends the round at once, while CompleteRound
+            // When the desk cannot go to the bin, NewRound ends the round at once, while CompleteRound
             // records the first deserving seat and lets the remaining seats still play.
-            if (GlobalSettings.onMate == GlobalSettings.OnMate.Off)
+            if (GlobalSettings.onMate == GlobalSettings.OnMate.NewRound)
             {
                 StartRound();
             }
