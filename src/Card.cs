@@ -82,7 +82,7 @@ public class Card : MonoBehaviour
                     IsTransition = false;
                     // Each finishing animation clears IsAnimating only if none of the others is
                     // still running.
-                    if (!(GetOtherAnimations(Anims.Scale)))
+                    if (!(GetOtherAnimations(Anims.Transition)))
                     {
                         IsAnimating = false;
                     }
