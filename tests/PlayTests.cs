@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PlayTests
+{
+    [Fact]
+    public void YourCardGoesOnTheDeskOnlyWhenTheRulesAllowIt()
+    {
+        Table.NewGame();
+        Table.Deal("I1 I2 C5", "I3 C6", "I4 C7", "I5 C8");
+        Table.PlayOut(() => Table.Packet.Desk.Cards.Count == Table.YourPlace);
+        Table.Frames(1.5f);
+        string club = Table.Hand(Table.You).Single(card => card.StartsWith("C"));
+        Table.Do("drag " + club);
+        Table.Frames(0.5f);
+        Assert.Contains(club, Table.Hand(Table.You));
+        Assert.Equal(Table.YourPlace, Table.Packet.Desk.Cards.Count);
+        string first = Table.Hand(Table.You)[0];
+        Table.Do("drag " + first);
+        Assert.Equal(first, Table.Packet.Desk.Cards.Last().GetComponent<Card>().fullname);
+    }
+
+    [Fact]
+    public void ComputerSeatsPlayInTurnTwoSecondsApart()
+    {
+        Table.NewGame();
+        Slot[] seats = Table.Deal("I1 C2", "I3 C3", "I4 C4", "I5 C5");
+        var plays = new List<(Card card, float time)>();
+        Table.PlayOut(() =>
+        {
+            List<GameObject> desk = Table.Packet.Desk.Cards;
+            if (desk.Count > 0 && (plays.Count == 0 || desk.Last().GetComponent<Card>() != plays.Last().card))
+            {
+                plays.Add((desk.Last().GetComponent<Card>(), Time.time));
+            }
+            return plays.Count == 8;
+        });
+        Assert.Equal(new[] { "I1", "I3", "I4", "I5", "C2", "C3", "C4", "C5" }, plays.Select(play => play.card.fullname));
+        Assert.Equal(seats.Concat(seats), plays.Select(play => play.card.PreviousSlot));
+        for (int i = 2; i < 8; i++)
+        {
+            if (plays[i].card.PreviousSlot != Table.You && plays[i - 1].card.PreviousSlot != Table.You)
+            {
+                Assert.InRange(plays[i].time - plays[i - 1].time, 2f, 2.5f);
+            }
+        }
+    }
+
+    [Fact]
+    public void AllFollowedSuitThrowsTheDeskOutAndTheHighestLeads()
+    {
+        Table.NewGame();
+        Slot[] seats = Table.Deal("I1 C5", "I3 C6", "I4 C7", "I5 C8");
+        Table.PlayOut(() => Table.Card("C5").CurrentSlot == Table.Packet.Desk);
+        Table.Frames(1);
+        foreach (string thrown in new[] { "I1", "I3", "I4", "I5" })
+        {
+            Assert.DoesNotContain(Object.FindObjectsOfType<Card>(), card => card.fullname == thrown);
+        }
+        Assert.Same(seats[0], Table.Card("C5").PreviousSlot);
+    }
+
+    [Theory]
+    [InlineData(GlobalSettings.OnMate.NewRound, "D9 C5 C6 H6", "D3 C13")]
+    [InlineData(GlobalSettings.OnMate.CompleteRound, "D9 C5 C6 H6 C13", "D3")]
+    public void AMateGivesTheDeskToTheHighestOfTheLedSuit(GlobalSettings.OnMate onMate, string winner, string last)
+    {
+        Table.NewGame(onMate);
+        Slot[] seats = Table.Deal("I1 C5 D2", "I3 C6 D9", "I4 H6 D4", "I5 C13 D3");
+        Table.PlayOut(() => Table.Card("D9").CurrentSlot == Table.Packet.Desk);
+        Table.Frames(0.5f);
+        Assert.Equal(winner.Split(' ').OrderBy(c => c), Table.Hand(seats[1]).Append("D9").OrderBy(c => c));
+        Assert.Equal(last.Split(' ').OrderBy(c => c), Table.Hand(seats[3]).OrderBy(c => c));
+    }
+
+    [Fact]
+    public void SeatsAreRankedInFinishingOrderAndGameOverShowsYourStatus()
+    {
+        Table.NewGame();
+        Slot[] seats = Table.Deal("I1", "I3 C2", "I4 C3 C4", "I5");
+        string[] ranked = { seats[0].name, seats[3].name, seats[1].name, seats[2].name };
+        int you = System.Array.IndexOf(ranked, "You");
+        Table.PlayOut();
+        Assert.Equal("GameOver", Table.Scene);
+        Assert.Equal(new[] { "First", "Second", "Third", "Forth" }.Select((line, i) => (i + 1) + "." + ranked[i]),
+            new[] { "First", "Second", "Third", "Forth" }.Select(line => Table.Find<Text>(line).text));
+        Assert.Equal(new[] { "Congrats!  You are 'King'", "You are 'Queen'", "You are 'Jack'", "Ooops!  You are 'Ass'" }[you], Table.Find<Text>("Status").text);
+        Assert.Equal(new[] { Color.green, Color.yellow, Color.yellow, Color.red }[you], Table.Find<Text>("Status").color);
+        Table.Do("MainMenu");
+        Assert.Equal("Start", Table.Scene);
+    }
+
+    [Fact]
+    public void SkipEndsTheGameOnceYourHandIsEmpty()
+    {
+        Table.NewGame();
+        string[] hands = { "I1 C2 D2", "I3 C3 D3", "I4 C4 D4", "I5 C5 D5" };
+        hands[Table.YourPlace] = hands[Table.YourPlace].Split(' ')[0];
+        Table.Deal(hands);
+        Button skip = Table.Find<Button>("Skip");
+        Assert.False(skip.interactable);
+        Table.PlayOut(() => skip.interactable);
+        Table.Do("Skip");
+        Assert.Equal("GameOver", Table.Scene);
+        Assert.Equal("1.You", Table.Find<Text>("First").text);
+        Assert.Equal("4.Unknown (Game is skipped)", Table.Find<Text>("Forth").text);
+        Assert.Equal("Congrats!  You are 'King'", Table.Find<Text>("Status").text);
+    }
+}
