@@ -65,6 +65,8 @@ public class CardUtility
 
         var yearTransform = CardObj.transform.FindChild("Year");
         var paragraphTransform = CardObj.transform.FindChild("Paragraph");
+        yearTransform.gameObject.GetComponent<TextMesh>().text = Texts.TextColl[spriteNum, 0];
+        paragraphTransform.gameObject.GetComponent<TextMesh>().text = Texts.TextColl[spriteNum, 1];
 
         
 
@@ -130,6 +132,8 @@ public class CardUtility
 
         var yearTransform = CardObj.transform.FindChild("Year");
         var paragraphTransform = CardObj.transform.FindChild("Paragraph");
+        yearTransform.gameObject.GetComponent<TextMesh>().text = Texts.TextColl[spriteNum, 0];
+        paragraphTransform.gameObject.GetComponent<TextMesh>().text = Texts.TextColl[spriteNum, 1];
 
         card.FrontObj = front.gameObject;
         front.gameObject.GetComponent<SpriteRenderer>().sprite = card.FrontSide;

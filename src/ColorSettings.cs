@@ -39,7 +39,7 @@ public class ColorSettings : MonoBehaviour
         {
             if (BgToggles[i].isOn)
             {
-
+                SelectedImg.sprite = cardbgSprites[i];
             }
         }
     }

@@ -109,6 +109,7 @@ public class GlobalSettings
 
     public static void WiteLog(string logText)
     {
+        DebugLog.text = logText;
     }
 
     public static Slot thisPlayer { get; internal set; }

@@ -7,6 +7,24 @@ using Xunit;
 public class PlayTests
 {
     [Fact]
+    public void NewGameDealsThirteenCardsEachYoursFaceUpWithTheirTextsAndI1Leads()
+    {
+        Table.NewGame();
+        Slot desk = Table.Packet.Desk;
+        Assert.All(Table.Packet.PlayerSlots, seat => Assert.Equal(13, seat.Cards.Count + desk.Cards.Count(card => card.GetComponent<Card>().PreviousSlot == seat)));
+        foreach (Card card in Table.You.Cards.Select(card => card.GetComponent<Card>()))
+        {
+            int sprite = CardUtility.GetSpriteName(card.CardGroup, card.CardNum == 1 ? 14 : card.CardNum);
+            Assert.True(card.IsFlipped);
+            Assert.Equal(Texts.TextColl[sprite, 0], card.transform.FindChild("Year").GetComponent<TextMesh>().text);
+            Assert.Equal(Texts.TextColl[sprite, 1], card.transform.FindChild("Paragraph").GetComponent<TextMesh>().text);
+        }
+        Assert.All(Table.Packet.PlayerSlots.Skip(1).SelectMany(seat => seat.Cards), card => Assert.False(card.GetComponent<Card>().IsFlipped));
+        Card first = Table.Card("I1");
+        Assert.True(first.CurrentSlot == desk || (first.CurrentSlot == Table.You && GlobalSettings.FirstPlay && desk.Cards.Count == 0));
+    }
+
+    [Fact]
     public void YourCardGoesOnTheDeskOnlyWhenTheRulesAllowIt()
     {
         Table.NewGame();

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,6 +15,23 @@ public class ScreenTests
         Assert.Equal("Splash", Table.Scene);
         Table.Frames(0.2f);
         Assert.Equal("Start", Table.Scene);
+    }
+
+    [Fact]
+    public void TenSecondsAfterTheStartScreenOpensOneAdIsShownAndLogged()
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        GlobalSettings.bShownAdd = false;
+        Table.Load("Start");
+        Text log = Table.Find<Text>("DebugLog");
+        Table.Frames(9.9f);
+        Assert.Equal("", output.ToString());
+        Table.Frames(5);
+        Console.SetOut(console);
+        Assert.Equal("Add showing,", log.text);
+        Assert.Single(output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries));
     }
 
     [Theory]
@@ -73,6 +93,28 @@ public class ScreenTests
         Assert.Equal(1, PlayerPrefs.GetInt("OnMate", 0));
         Table.Do("Settings");
         AssertMateToggles(false);
+    }
+
+    [Fact]
+    public void ColourSettingsPreviewTheToggledBackAndTheNextGameUsesTheSavedOne()
+    {
+        Table.NewGame();
+        Table.Load("Start");
+        Table.Do("Colours");
+        Image preview = Table.Find<Image>("Preview");
+        Assert.Equal("Cardbg_0", preview.sprite.name);
+        Table.Do("toggle Back2");
+        Assert.Equal("Cardbg_2", preview.sprite.name);
+        Table.Do("Cancel");
+        Assert.Equal("Start", Table.Scene);
+        Table.Do("Colours");
+        Assert.Equal("Cardbg_0", Table.Find<Image>("Preview").sprite.name);
+        Table.Do("toggle Back1");
+        Table.Do("Save");
+        Assert.Equal("Start", Table.Scene);
+        Table.Do("NewGame");
+        Assert.All(UnityEngine.Object.FindObjectsOfType<Card>().Where(card => card.fullname != null),
+            card => Assert.Equal("Cardbg_1", card.FrontObj.GetComponent<SpriteRenderer>().sprite.name));
     }
 
     [Fact]
