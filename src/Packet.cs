@@ -125,6 +125,9 @@ public class Packet : MonoBehaviour
                     // Cleared after use so a stale choice does not carry into the next round.
                     TempDeservedPlayer = null;
                 }
+                // The desk's cards are on their way to a seat; the last to arrive starts the next
+                // round.
+                return;
             }
 
         }
@@ -176,7 +179,7 @@ public class Packet : MonoBehaviour
                 PlayingSlots.Remove(last);
                 if (PlayingSlots.Count < 1)
                 {
-                    return;
+                    break;
                 }
             }
         }
@@ -217,7 +220,7 @@ public class Packet : MonoBehaviour
         }
 
         // A single seat left with cards is the last finisher; it is appended to the ranking before
-        // the results scene loads. With none left, nothing happens here.
+        // the results scene loads. With none left, the ranking is complete and the results load too.
         if (PlayingSlots.Count > 1)
         {
             PlayingSlotIndex = 0;
@@ -225,7 +228,7 @@ public class Packet : MonoBehaviour
             LastDeserved = null;
             PlayingSlots[0].Play();
         }
-        else if (PlayingSlots.Count > 0)
+        else
         {
             foreach (var slot in PlayingSlots)
             {

@@ -582,10 +582,12 @@ public class Slot : MonoBehaviour
         deservedCard.PreviousSlot.AddBadChoice(deservedCard.CardGroup);
         GlobalSettings.thePacket.LastDeserved = deservedPlayer;
 
+        // The next round starts once the last of the cards has reached the winner.
+        int arrived = 0;
         foreach (var gameCard in removingCards)
         {
             Card card = gameCard.GetComponent<Card>();
-            deservedPlayer.AddCardWithtransition(gameCard);
+            deservedPlayer.AddCardWithtransition(gameCard, () => { if (++arrived == removingCards.Count) GlobalSettings.thePacket.DoPlay(); });
         }
 
       GlobalSettings.thePacket.RemoveFromRank(deservedPlayer); 
@@ -640,10 +642,12 @@ public class Slot : MonoBehaviour
 
         GlobalSettings.thePacket.LastDeserved = GlobalSettings.thePacket.TempDeservedPlayer;
 
+        // The next round starts once the last of the cards has reached the winner.
+        int arrived = 0;
         foreach (var gameCard in removingCards)
         {
             Card card = gameCard.GetComponent<Card>();
-            GlobalSettings.thePacket.TempDeservedPlayer.AddCardWithtransition(gameCard);
+            GlobalSettings.thePacket.TempDeservedPlayer.AddCardWithtransition(gameCard, () => { if (++arrived == removingCards.Count) GlobalSettings.thePacket.DoPlay(); });
         }
 
 

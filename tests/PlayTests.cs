@@ -111,6 +111,18 @@ public class PlayTests
         Assert.Equal("Start", Table.Scene);
     }
 
+    [Theory]
+    [InlineData("I1 C5", "I3", "I4", "I5 H6 H7")]
+    [InlineData("I1 C2", "I5 C3", "I7", "I9")]
+    public void AGameEndsWithFourRanksWhenTheDeskGoesToAnEmptyHandOrEmptiesTheLastHands(params string[] hands)
+    {
+        Table.NewGame();
+        Slot[] seats = Table.Deal(hands);
+        Table.PlayOut();
+        Assert.Equal("GameOver", Table.Scene);
+        Assert.Equal(seats.Select(seat => seat.name).OrderBy(name => name), Table.Packet.RankListString.OrderBy(name => name));
+    }
+
     [Fact]
     public void SkipEndsTheGameOnceYourHandIsEmpty()
     {

@@ -86,10 +86,11 @@ public class RuleTests
         Table.Play(Seat(2), "D1");
         Assert.False(desk.IsAbleToPushToBin());
         Table.Packet.RankList.Add(Table.You);
+        Table.Give(Seat(3), "D2");
         desk.PushToDeservedPlayer();
+        Assert.Same(Table.You, Table.Packet.LastDeserved);
         Table.Frames(0.5f);
         Assert.Equal(new[] { "C5", "C9", "D1" }, Table.Hand(Table.You).OrderBy(card => card));
-        Assert.Same(Table.You, Table.Packet.LastDeserved);
         Assert.Empty(Table.Packet.RankList);
     }
 
