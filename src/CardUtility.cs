@@ -117,6 +117,7 @@ public class CardUtility
             s = GlobalSettings.thePacket.Desk;
             CardObj.transform.parent = s.transform;
             card.CurrentSlot = s;
+            card.PreviousSlot = GlobalSettings.thePacket.PlayerSlots[prfab.slotnum];
         }
         else if (prfab.slot == Slot.SlotKind.PlayerSlot)
         {
@@ -147,6 +148,7 @@ public class CardUtility
             card.CardNum = Num;
         }
         card.CardGroup = Type;
+        card.fullname = card.CardGroup + card.CardNum;
         card.PacketSlot = GlobalSettings.thePacket;
         if (s != null)
         {

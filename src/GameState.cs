@@ -24,7 +24,7 @@ public class CardState
     public Vector3 position;
     public Quaternion rotation;
     /// <summary>
-    /// Index into PlayerSlots. For desk cards it is always 0.
+    /// Index into PlayerSlots. For desk cards it is the seat that played the card.
     /// </summary>
     public int slotnum;
     public string Name;

@@ -96,7 +96,7 @@ public class GlobalSettings
                 card = it.GetComponent<Card>(),
                 position = pos,
                 rotation = it.transform.rotation,
-                slotnum = 0
+                slotnum = System.Array.IndexOf(thePacket.PlayerSlots, it.GetComponent<Card>().PreviousSlot)
 
             });
         }

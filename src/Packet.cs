@@ -82,6 +82,16 @@ public class Packet : MonoBehaviour
         }
         this.ReorderZ();
         Desk.ReorderZ();
+
+        // The turn order, the turn, the ranking and the mate's winner come from the kept packet,
+        // each seat mapped by its index in PlayerSlots; then the seat whose turn it was plays.
+        Packet kept = GlobalSettings.state.thePacket;
+        Func<Slot, Slot> seat = slot => slot == null ? null : PlayerSlots[Array.IndexOf(kept.PlayerSlots, slot)];
+        PlayingSlots = kept.PlayingSlots.Select(seat).ToList();
+        PlayingSlotIndex = kept.PlayingSlotIndex;
+        RankList = kept.RankList.Select(seat).ToList();
+        TempDeservedPlayer = seat(kept.TempDeservedPlayer);
+        PlayingSlots[PlayingSlotIndex].Play();
     }
 
     void ServeToSlots()

@@ -124,6 +124,28 @@ public class PlayTests
     }
 
     [Fact]
+    public void ContinueRebuildsTheTableAsItWasLeftAndPlayGoesOnToTheEnd()
+    {
+        Table.NewGame();
+        Slot[] seats = Table.Deal("I1 C2 D2 H9", "I3 C3 D3 H2", "I4 C4 D4 H3", "I5 C5 D5 H4");
+        Program.Run();
+        while (Table.Packet.Desk.Cards.Count == 0)
+        {
+            Table.PlayYourTurn();
+            Program.Run();
+        }
+        System.Func<string> table = () => string.Join(" | ", seats.Select(seat => Table.Find<Slot>(seat.name)).Append(Table.Packet.Desk)
+            .Select(seat => string.Join(" ", Table.Hand(seat))));
+        string left = table();
+        Table.Do("Menu");
+        Table.Do("Continue");
+        Assert.Equal(left, table());
+        Table.PlayOut();
+        Assert.Equal("GameOver", Table.Scene);
+        Assert.Equal(4, Table.Packet.RankListString.Distinct().Count());
+    }
+
+    [Fact]
     public void SkipEndsTheGameOnceYourHandIsEmpty()
     {
         Table.NewGame();

@@ -186,20 +186,28 @@ public static class Table
             }
             else if (Time.time - lastPending >= 1)
             {
-                foreach (string card in Hand(You))
-                {
-                    Program.Command("drag " + card);
-                    if (!Hand(You).Contains(card))
-                    {
-                        break;
-                    }
-                }
+                PlayYourTurn();
                 lastPending = Time.time;
             }
         }
         if (Scene != "GamePlay")
         {
             PlayerLoop.RunFrame();
+        }
+    }
+
+    /// <summary>
+    /// You play the first card of your hand that the desk accepts.
+    /// </summary>
+    public static void PlayYourTurn()
+    {
+        foreach (string card in Hand(You))
+        {
+            Program.Command("drag " + card);
+            if (!Hand(You).Contains(card))
+            {
+                break;
+            }
         }
     }
 }
