@@ -71,11 +71,6 @@ namespace UnityEngine
             y *= scale.y;
             z *= scale.z;
         }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 
     /// <summary>
