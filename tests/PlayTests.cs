@@ -89,7 +89,6 @@ public class PlayTests
         Table.NewGame(onMate);
         Slot[] seats = Table.Deal("I1 C5 D2", "I3 C6 D9", "I4 H6 D4", "I5 C13 D3");
         Table.PlayOut(() => Table.Card("D9").CurrentSlot == Table.Packet.Desk);
-        Table.Frames(0.5f);
         Assert.Equal(winner.Split(' ').OrderBy(c => c), Table.Hand(seats[1]).Append("D9").OrderBy(c => c));
         Assert.Equal(last.Split(' ').OrderBy(c => c), Table.Hand(seats[3]).OrderBy(c => c));
     }
