@@ -31,20 +31,34 @@ public static class Program
     }
 
     /// <summary>
-    /// Runs frames until nothing has been pending for one second of game time, or for 60 s at most.
+    /// Runs frames until nothing has been pending for one second of game time, or for 60 s at most,
+    /// or, once a button that was off has turned on (Skip), until a later frame in which no card moved.
     /// </summary>
     public static void Run()
     {
         float start = Time.time;
         float lastPending = Time.time;
+        Button[] off = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => !b.interactable).ToArray();
+        bool turnedOn = false;
         while (Time.time - lastPending < 1 && Time.time - start < 60)
         {
+            Vector3[] cards = CardPositions();
             PlayerLoop.RunFrame();
+            if (turnedOn && cards.SequenceEqual(CardPositions()))
+            {
+                return;
+            }
+            turnedOn = off.Any(b => b.interactable);
             if (PlayerLoop.IsPending)
             {
                 lastPending = Time.time;
             }
         }
+    }
+
+    static Vector3[] CardPositions()
+    {
+        return UnityEngine.Object.FindObjectsOfType<Card>().Select(c => c.transform.position).ToArray();
     }
 
     public static void Command(string line)

@@ -153,7 +153,10 @@ public class PlayTests
         Table.Deal(hands);
         Button skip = Table.Find<Button>("Skip");
         Assert.False(skip.interactable);
-        Table.PlayOut(() => skip.interactable);
+        Table.PlayOut(() => Table.Hand(Table.You).Length == 0);
+        Program.Run();
+        Assert.Equal("GamePlay", Table.Scene);
+        Assert.True(skip.interactable);
         Table.Do("Skip");
         Assert.Equal("GameOver", Table.Scene);
         Assert.Equal("1.You", Table.Find<Text>("First").text);
