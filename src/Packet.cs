@@ -84,14 +84,22 @@ public class Packet : MonoBehaviour
         Desk.ReorderZ();
 
         // The turn order, the turn, the ranking and the mate's winner come from the kept packet,
-        // each seat mapped by its index in PlayerSlots; then the seat whose turn it was plays.
+        // each seat mapped by its index in PlayerSlots; then the seat whose turn it was plays, or,
+        // when the desk's last card is its own, moves the turn on.
         Packet kept = GlobalSettings.state.thePacket;
         Func<Slot, Slot> seat = slot => slot == null ? null : PlayerSlots[Array.IndexOf(kept.PlayerSlots, slot)];
         PlayingSlots = kept.PlayingSlots.Select(seat).ToList();
         PlayingSlotIndex = kept.PlayingSlotIndex;
         RankList = kept.RankList.Select(seat).ToList();
         TempDeservedPlayer = seat(kept.TempDeservedPlayer);
-        PlayingSlots[PlayingSlotIndex].Play();
+        if (Desk.Cards.Count > 0 && Desk.Cards.Last().GetComponent<Card>().PreviousSlot == PlayingSlots[PlayingSlotIndex])
+        {
+            PlayingSlots[PlayingSlotIndex].PlayNext();
+        }
+        else
+        {
+            PlayingSlots[PlayingSlotIndex].Play();
+        }
     }
 
     void ServeToSlots()

@@ -145,6 +145,19 @@ public class PlayTests
     }
 
     [Fact]
+    public void ContinueInTheTwoSecondsAfterASeatsCardLandedDoesNotLetThatSeatPlayAgain()
+    {
+        Table.NewGame();
+        Table.PlayOut(() => Table.Packet.Desk.Cards.Count > 0 && Table.Packet.Desk.Cards.Last().GetComponent<Card>().PreviousSlot != Table.You);
+        Table.Frames(0.5f);
+        Table.Do("Menu");
+        Table.Do("Continue");
+        Table.PlayOut(() => Table.Packet.Desk.Cards.Select(card => card.GetComponent<Card>().PreviousSlot).Distinct().Count() < Table.Packet.Desk.Cards.Count);
+        Assert.Equal("GameOver", Table.Scene);
+        Assert.Equal(4, Table.Packet.RankListString.Distinct().Count());
+    }
+
+    [Fact]
     public void SkipEndsTheGameOnceYourHandIsEmpty()
     {
         Table.NewGame();
