@@ -39,16 +39,24 @@ public static class Program
         float start = Time.time;
         float lastPending = Time.time;
         Button[] off = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => !b.interactable).ToArray();
-        bool turnedOn = false;
+        // The cards' positions after the last frame, kept once a button that was off has turned on.
+        Vector3[] cards = null;
         while (Time.time - lastPending < 1 && Time.time - start < 60)
         {
-            Vector3[] cards = CardPositions();
             PlayerLoop.RunFrame();
-            if (turnedOn && cards.SequenceEqual(CardPositions()))
+            if (cards != null)
             {
-                return;
+                Vector3[] now = CardPositions();
+                if (cards.SequenceEqual(now))
+                {
+                    return;
+                }
+                cards = now;
             }
-            turnedOn = off.Any(b => b.interactable);
+            else if (off.Any(b => b.interactable))
+            {
+                cards = CardPositions();
+            }
             if (PlayerLoop.IsPending)
             {
                 lastPending = Time.time;
