@@ -103,7 +103,7 @@ public class Card : MonoBehaviour
                 if (FlipStage == 1)
                 {
                     float rot = this.rotationSpeed * 0.3f;
-                    Quaternion newQuaternion = Quaternion.Euler(0, Math.Max(this.transform.rotation.eulerAngles.y + rot, 90), 0);
+                    Quaternion newQuaternion = Quaternion.Euler(0, Math.Min(this.transform.rotation.eulerAngles.y + rot, 90), 0);
                     this.transform.rotation = newQuaternion;
                     if (this.transform.rotation.eulerAngles.y >= 90)
                     {
@@ -119,12 +119,12 @@ public class Card : MonoBehaviour
                 else if (FlipStage == 2)
                 {
                     float rot = this.rotationSpeed * 0.3f;
-                    Quaternion newQuaternion = Quaternion.Euler(0, Math.Min(this.transform.rotation.eulerAngles.y - rot, 0), 0);
+                    Quaternion newQuaternion = Quaternion.Euler(0, Math.Max(this.transform.rotation.eulerAngles.y - rot, 0), 0);
                     this.transform.rotation = newQuaternion;
                     if (this.transform.rotation.eulerAngles.y <= 0)
                     {
 
-                        if (!(GetOtherAnimations(Anims.Scale)))
+                        if (!(GetOtherAnimations(Anims.Flip)))
                         {
 
                             IsAnimating = false;

@@ -51,8 +51,14 @@ public class CardTests
         Assert.False(hidden.IsFlipped);
         hidden.FlipAndUnlock();
         Table.Frames(0.1f);
+        Assert.InRange(hidden.transform.rotation.eulerAngles.y, 1f, 89f);
+        Assert.False(hidden.IsFlipped);
+        Table.Frames(3f);
+        Assert.InRange(hidden.transform.rotation.eulerAngles.y, 1f, 89f);
         Assert.True(hidden.IsFlipped);
         Assert.False(hidden.IsLocked);
+        Table.Frames(3f);
+        Assert.Equal(0f, hidden.transform.rotation.eulerAngles.y);
         hidden.ThrowOut();
         Table.Frames(0.5f);
         Assert.DoesNotContain(hidden, Object.FindObjectsOfType<Card>());
