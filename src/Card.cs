@@ -337,12 +337,9 @@ public class Card : MonoBehaviour
             return;
         }
 
-        // The current position and scale are saved in turn, so the pair swaps.
         targetPosition = PrevPosition;
-        PrevPosition = this.transform.position;
 
         targetScale = PrevScale;
-        PrevScale = this.transform.localScale;
         this.currentTransitionSpeed = popTranslationSpeed;
         this.currentScaleSpeed = popScaleSpeed;
         animCallback = () =>

@@ -43,8 +43,11 @@ public class CardTests
         card.PopupCard(10);
         Table.Frames(0.3f);
         card.OnMouseDown();
+        Table.Frames(0.02f);
+        card.OnMouseDown();
         Table.Frames(0.3f);
         Assert.Equal(position, card.transform.position);
+        Assert.Equal(new Vector3(1, 1, 1), card.transform.localScale);
         Assert.False(card.IsPopping);
 
         Card hidden = Table.Card(Table.Hand(seats.First(seat => seat != Table.You)).Last());
