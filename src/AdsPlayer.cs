@@ -32,7 +32,7 @@ public class AdsPlayer
                     Advertisement.Show(null, so);
                 }
                 else {
-                    GlobalSettings.WiteLog((tries % 10) + " .. not ready," + strInfo);
+                    GlobalSettings.WiteLog((tries++ % 10) + " .. not ready," + strInfo);
                 }
 
         }
