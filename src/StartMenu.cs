@@ -84,9 +84,9 @@ public class StartMenu : MonoBehaviour {
 
 
     public static bool  IsConnected(string hostedURL="http://www.google.com") { 
-        WWW www = new WWW(hostedURL);
-
-        return www.error==null;
-
+        using (WWW www = new WWW(hostedURL))
+        {
+            return www.error==null;
+        }
     }
 }

@@ -163,9 +163,13 @@ namespace UnityEngine
     /// <summary>
     /// There is no network here: the request never finishes and error stays null.
     /// </summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public WWW(string url)
+        {
+        }
+
+        public void Dispose()
         {
         }
 
