@@ -51,9 +51,8 @@ public class CardUtility
     {
         int spriteNum = GetSpriteName(Type, Num);
 
-        GameObject CardObj = (GameObject)GameObject.Instantiate(CardPrefab, slot.transform.position, slot.transform.rotation);
+        GameObject CardObj = GameObject.Instantiate(CardPrefab, slot.transform.position, slot.transform.rotation);
            
-        Vector3 preScale = CardObj.transform.position;
         CardObj.transform.parent = slot.transform;
         Card card = CardObj.GetComponent<Card>();
         card.PacketSlot = slot;
@@ -97,31 +96,29 @@ public class CardUtility
         var Num = state.card.CardNum == 1 ? 14 : state.card.CardNum;
          var Type =state.card.CardGroup;
         int spriteNum = GetSpriteName(Type, Num);
-        var prfab = state;
 
 
-        GameObject CardObj = (GameObject)GameObject.Instantiate(CardPrefab, prfab.position, prfab.rotation);
+        GameObject CardObj = GameObject.Instantiate(CardPrefab, state.position, state.rotation);
 
-        Vector3 preScale = CardObj.transform.position;
         Card card = CardObj.GetComponent<Card>();
 
         Slot s = null;
 
         //grab back prefered settings
-        card.IsFlipped = prfab.card.IsFlipped;
-        card.IsLocked = prfab.card.IsLocked;
+        card.IsFlipped = state.card.IsFlipped;
+        card.IsLocked = state.card.IsLocked;
 
         
-        if (prfab.slot == Slot.SlotKind.DeskSlot)
+        if (state.slot == Slot.SlotKind.DeskSlot)
         {
             s = GlobalSettings.thePacket.Desk;
             CardObj.transform.parent = s.transform;
             card.CurrentSlot = s;
-            card.PreviousSlot = GlobalSettings.thePacket.PlayerSlots[prfab.slotnum];
+            card.PreviousSlot = GlobalSettings.thePacket.PlayerSlots[state.slotnum];
         }
-        else if (prfab.slot == Slot.SlotKind.PlayerSlot)
+        else if (state.slot == Slot.SlotKind.PlayerSlot)
         {
-            s = GlobalSettings.thePacket.PlayerSlots[prfab.slotnum];
+            s = GlobalSettings.thePacket.PlayerSlots[state.slotnum];
             CardObj.transform.parent = s.transform;
             card.CurrentSlot = s;
         }
