@@ -185,8 +185,7 @@ public class Slot : MonoBehaviour
         if (GlobalSettings.FirstPlay)
         { 
             GlobalSettings.FirstPlay = false;
-            var card = cards.First(X => X.fullname=="I1");
-            return card;
+            return cards.First(X => X.fullname=="I1");
         }
         IEnumerable<Card> filteredCards = null;
         // Drops the oldest bad choice until some suit is playable. If Cards is empty, BadChoices
@@ -273,7 +272,6 @@ public class Slot : MonoBehaviour
         {
                 for (int i = 0; i < Cards.Count; i++)
                 {
-                    Vector3 FuturePosition = Cards[i].transform.position;
                     Cards[i].transform.parent = this.gameObject.transform;
 
                     // Group cards step down by YGrowConst and come forward one ZConstant each, so
@@ -289,7 +287,6 @@ public class Slot : MonoBehaviour
         {
                 for (int i = 0; i < Cards.Count; i++)
                 {
-                    Vector3 FuturePosition = Cards[i].transform.position;
                     Cards[i].transform.parent = this.gameObject.transform;
                 // A local z of -(i+1) puts later cards nearer the camera; the fan below relies on
                 // this order.
@@ -404,11 +401,9 @@ public class Slot : MonoBehaviour
         {
             // Each card already in the slot moves the target down one step and nearer the camera
             // by one.
-            Vector3 retEx = new Vector3(ret.x, ret.y - Cards.Count * CardUtility.YGrowConst,  -Cards.Count);
-            return retEx;
+            return new Vector3(ret.x, ret.y - Cards.Count * CardUtility.YGrowConst,  -Cards.Count);
         }
-        Vector3 Aret = new Vector3(ret.x, ret.y, -Cards.Count);
-        return Aret;
+        return new Vector3(ret.x, ret.y, -Cards.Count);
     }
 
     public void TakeToGroup(Card card, Slot source)
@@ -494,10 +489,8 @@ public class Slot : MonoBehaviour
             }
             string ExpectedSymbol  = GlobalSettings.thePacket.Desk.Cards.First().GetComponent<Card>().CardGroup;
 
-            // Rule 1.
             if (Cards.Any(X => X.GetComponent<Card>().CardGroup == ExpectedSymbol))
             { 
-                // Rule 2.
                 // If A player has expected symbol, other cards can not be played
                 if (card.CardGroup != ExpectedSymbol)
                 {
@@ -586,7 +579,6 @@ public class Slot : MonoBehaviour
         int arrived = 0;
         foreach (var gameCard in removingCards)
         {
-            Card card = gameCard.GetComponent<Card>();
             deservedPlayer.AddCardWithtransition(gameCard, () => { if (++arrived == removingCards.Count) GlobalSettings.thePacket.DoPlay(); });
         }
 
@@ -605,12 +597,6 @@ public class Slot : MonoBehaviour
         var refCard = Cards.First().GetComponent<Card>();
         var deservedCard = Cards.Where(X => X.GetComponent<Card>().CardGroup == refCard.CardGroup)
             .OrderBy(X => X.GetComponent<Card>().CardNum == 1 ? 15 : X.GetComponent<Card>().CardNum).Last().GetComponent<Card>();
-
-        List<GameObject> removingCards = new List<GameObject>();
-        foreach (var card in Cards)
-        {
-            removingCards.Add(card);
-        }
 
         var deservedPlayer = deservedCard.PreviousSlot;
         GlobalSettings.thePacket.TempDeservedPlayer = deservedPlayer;
@@ -646,7 +632,6 @@ public class Slot : MonoBehaviour
         int arrived = 0;
         foreach (var gameCard in removingCards)
         {
-            Card card = gameCard.GetComponent<Card>();
             GlobalSettings.thePacket.TempDeservedPlayer.AddCardWithtransition(gameCard, () => { if (++arrived == removingCards.Count) GlobalSettings.thePacket.DoPlay(); });
         }
 
