@@ -436,7 +436,6 @@ public class Card : MonoBehaviour
     {
         if (bDrag)
         {
-            Card cc = collision.GetComponent<Card>();
             // Leaving any collider clears the target, even while another one is still overlapped;
             // OnTriggerStay2D sets it again.
             TargetSlot = null;
