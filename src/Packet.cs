@@ -320,8 +320,8 @@ public class Packet : MonoBehaviour
         // The card with the lowest z is the one nearest the camera, since ReorderZ gives later
         // list entries more negative z.
         GameObject minCard = Cards.OrderBy(X => X.transform.position.z).First();
-        Card cardPos = minCard.GetComponent<Card>();
-        cardPos.QuickFlipAndUnlock();
+        Card card = minCard.GetComponent<Card>();
+        card.QuickFlipAndUnlock();
     }
 
     void Serve(List<GameObject> selcards, Slot slot)
@@ -346,26 +346,22 @@ public class Packet : MonoBehaviour
         // Ranks 2 to 14 give 13 cards per suit, 52 in all; i - 2 maps them to 0..12.
         for (int i = 2; i < 15; i++)
         {
-            GameObject temp = CardUtility.CreateCard("H", i, this, CardPrefab, i - 2);
-            AddCard(temp);
+            AddCard(CardUtility.CreateCard("H", i, this, CardPrefab, i - 2));
         }
 
         for (int i = 2; i < 15; i++)
         {
-            GameObject temp = CardUtility.CreateCard("D", i, this, CardPrefab, i - 2);
-            AddCard(temp);
+            AddCard(CardUtility.CreateCard("D", i, this, CardPrefab, i - 2));
         }
 
         for (int i = 2; i < 15; i++)
         {
-            GameObject temp = CardUtility.CreateCard("C", i, this, CardPrefab, i - 2);
-            AddCard(temp);
+            AddCard(CardUtility.CreateCard("C", i, this, CardPrefab, i - 2));
         }
 
         for (int i = 2; i < 15; i++)
         {
-            GameObject temp = CardUtility.CreateCard("I", i, this, CardPrefab, i - 2);
-            AddCard(temp);
+            AddCard(CardUtility.CreateCard("I", i, this, CardPrefab, i - 2));
         }
     }
     void RandomizeCards()
