@@ -70,14 +70,13 @@ public class GlobalSettings
         {
             foreach (var it in item.Cards)
             {
-                Vector3 pos = it.transform.position;
                 allCards.Add(new CardState()
                 {
 
                     Name = it.GetComponent<Card>().fullname,
                     slot = Slot.SlotKind.PlayerSlot,
                     card = it.GetComponent<Card>(),
-                    position = pos,
+                    position = it.transform.position,
                     rotation = it.transform.rotation,
                     slotnum = i
 
@@ -88,13 +87,12 @@ public class GlobalSettings
         foreach (var it in thePacket.Desk.Cards)
         {
 
-            Vector3 pos = it.transform.position;
             allCards.Add(new CardState()
             {
                 Name = it.GetComponent<Card>().fullname,
                 slot = Slot.SlotKind.DeskSlot,
                 card = it.GetComponent<Card>(),
-                position = pos,
+                position = it.transform.position,
                 rotation = it.transform.rotation,
                 slotnum = System.Array.IndexOf(thePacket.PlayerSlots, it.GetComponent<Card>().PreviousSlot)
 
